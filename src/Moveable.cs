@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Moveable : MonoBehaviour
+{
+
+    void Start()
+    {
+    }
+}

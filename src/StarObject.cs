@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class StarObject : MonoBehaviour
+{
+    private void Start()
+    {
+    }
+
+    private void Update()
+    {
+    }
+}
