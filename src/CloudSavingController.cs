@@ -22,9 +22,10 @@ public class CloudSavingController : MonoBehaviour
 
     public void LoginWithFB_CloudSave()
     {
-        // Only the offline case reacts here. It shows the connection message.
+        // Online, the player signs in and the cloud saving panel opens; offline, the connection message shows.
         StartCoroutine(MasterControl.Instance.checkInternetConnection((isConnected) => {
             if (isConnected) {
+                FacebookManager.Instance.Login();
             }
             else {
                 Controller.Instance.messagePanel.Connection();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Facebook.Unity;
 using UnityEngine;
 
 /// <summary>
@@ -18,6 +19,10 @@ public class FacebookManager : MonoBehaviour
         List<string> permissions = new List<string>();
 		permissions.Add ("public_profile");
 		permissions.Add ("email");
+		FB.LogInWithReadPermissions(permissions, result => {
+			Controller.Instance.cloudSavingPanel.SetUp(result.AccessToken.UserId, result.UserName);
+			Controller.Instance.cloudSavingPanel.Active();
+		});
 
     }
 

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using Firebase.RemoteConfig;
 
 public class FireBaseManager : MonoBehaviour
 {
@@ -39,6 +40,18 @@ public class FireBaseManager : MonoBehaviour
 		// text must be assigned in the Inspector, or this line throws.
 		text.text = "FETCHING...";
 		Debug.LogFormat("Firebase init 3");
+		FirebaseRemoteConfig config = FirebaseRemoteConfig.DefaultInstance;
+		if (!config.FetchAndActivateAsync().Result)
+		{
+			return;
+		}
+		PrefInfo.SetLastUnlockedLevelsData(config.GetValue("unlocked_levels").StringValue);
+		PrefInfo.SetLastPlayerPassedData(config.GetValue("player_passed").StringValue);
+		Controller.SetHardestLevelModeUnlockedLevel(Controller.GetValue(PrefInfo.GetLastUnlockedLevelsData(), Controller.Instance.defaultUnlockedLevelsJson));
+		Controller.Instance.SetUpPlayerPassedData(PrefInfo.GetLastPlayerPassedData());
+		Controller.Instance.SetUpPlayerPassedDataDaily(config.GetValue("player_passed_daily").StringValue);
+		isFetchedCompleted = true;
+		MenuController.Instance.CheckForUpdate(config.GetValue("version").StringValue);
 	}
 
 

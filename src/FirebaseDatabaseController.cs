@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
 using System;
+using Firebase.Database;
 
 
 /// <summary>
@@ -24,6 +25,20 @@ public class FirebaseDatabaseController : MonoBehaviour
 	public void RetrieveData(string id, string userName)
 	{		
 		UserSaveData userData = null;
+		try
+		{
+			DataSnapshot snapshot = FirebaseDatabase.DefaultInstance.RootReference.Child("users").Child(id).GetValueAsync().Result;
+			userData = JsonUtility.FromJson<UserSaveData>(snapshot.GetRawJsonValue());
+		}
+		catch (Exception e)
+		{
+			Debug.Log("NO SAVE FOR " + id + ": " + e.Message);
+			Controller.Instance.cloudSavingPanel.Close();
+			Controller.Instance.messagePanel.SetUp("抱歉，出了点问题", "无法获取数据", "稍后重试");
+			Controller.Instance.messagePanel.Active();
+			return;
+		}
+		ApplySave(userData);
 	}
 
 	private void ApplySave(UserSaveData data)
@@ -143,8 +158,7 @@ public class FirebaseDatabaseController : MonoBehaviour
 
 	public void PushData(UserSaveData data)
 	{
-		
-
+		FirebaseDatabase.DefaultInstance.RootReference.Child("users").Child(data.id).SetRawJsonValueAsync(JsonUtility.ToJson(data));
 	}
 
 }

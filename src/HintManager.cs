@@ -55,6 +55,7 @@ public class HintManager : MonoBehaviour
         {
             defaultSprites.Add(buttonPanels[i].sprite);
         }
+        StartCoroutine(Counter());
     }
 
     public void ResetTimer()

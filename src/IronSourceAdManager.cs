@@ -113,6 +113,7 @@ public class IronSourceAdManager : MonoBehaviour,IAdsController {
 
 	public void ShowRewardedVideo ()
 	{
+		U8SDKInterface.Instance.ShowIncentivizeAds ();
 	}
 
 	public void OnRewarded()

@@ -14,6 +14,7 @@ public class LeaderBoardManager : MonoBehaviour
     private void Awake()
     {
         Instance = this;
+        Init();
     }
 
     public void Init()
@@ -43,7 +44,7 @@ public class LeaderBoardManager : MonoBehaviour
 
     void Connect()
     {
-
+        Social.localUser.Authenticate((bool success) => Debug.Log("LEADERBOARD CONNECTED: " + success));
     }
 
     public void ShowLeaderBoardsUI()
@@ -54,5 +55,6 @@ public class LeaderBoardManager : MonoBehaviour
 
     public void SubmitScoreClassic()
     {
+        Social.ReportScore(PrefInfo.GetTotalStar(GameMode.normal), LEADERBOARD_SCORE_CLASSIC, (bool success) => Debug.Log("SUBMIT SCORE: " + success));
     }
 }

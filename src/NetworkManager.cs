@@ -6,7 +6,8 @@ using UnityEngine;
 
 public class NetworkManager : MonoBehaviour
 {
-    private static string SERVER_URL = "http://203.0.113.10:8080/appserver/app/cross";
+    // The host sets it (a setting): the example points it at the app server stand-in on this machine.
+    public static string SERVER_URL = "http://203.0.113.10:8080/appserver/app/cross";
     public static Dictionary<string, string> result;
 
     void Start()

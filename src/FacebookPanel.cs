@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class FacebookPanel : MonoBehaviour
+{
+    public void Show()
+    {
+        gameObject.SetActive(true);
+    }
+}

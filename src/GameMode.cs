@@ -1,0 +1,8 @@
+public enum GameMode
+{
+    normal,
+    hardest,
+    challenge,
+    halloween,
+    christmas
+}

@@ -1,0 +1,140 @@
+using System;
+using System.Collections;
+using NTP;
+using UnityEngine;
+
+/// <summary>
+/// The game's services in one place: the connection check, the real time, rewarded ads, the store,
+/// the store and fan page links and the leaderboard.
+/// </summary>
+public class MasterControl : MonoBehaviour
+{
+    public static MasterControl Instance;
+
+    static readonly string[] products = { "hint15", "skip10", "noads", "premium" };
+
+    RewardType rewardType;
+
+    void Awake()
+    {
+        Instance = this;
+    }
+
+    public IEnumerator checkInternetConnection(Action<bool> action)
+    {
+        yield return null;
+        action(Application.internetReachability != NetworkReachability.NotReachable);
+    }
+
+    public IEnumerator GetRealTime(Action<DateTime> action)
+    {
+        yield return null;
+        action(NetworkTime.GetInstance().GetCurrentTime());
+    }
+
+    public void CheckConnection()
+    {
+        if (Application.internetReachability == NetworkReachability.NotReachable)
+        {
+            Controller.Instance.messagePanel.Connection();
+            Controller.Instance.messagePanel.Active();
+        }
+    }
+
+    public void ShowRewardedAd(RewardType type)
+    {
+        rewardType = type;
+        FacebookManager.Instance.LogShowReward();
+        MasterAdsController.Instance.ShowRewardedVideo();
+    }
+
+    public void OnRewardedAd()
+    {
+        switch (rewardType)
+        {
+            case RewardType.Hint:
+                PlayerPrefs.SetInt("adhint", PlayerPrefs.GetInt("adhint", 0) + 1);
+                HintManager.Instance.ResetTimer();
+                HintManager.Instance.OnHint(true);
+                break;
+            case RewardType.Skip:
+                PlayerPrefs.SetInt("adskip", PlayerPrefs.GetInt("adskip", 0) + 1);
+                HintManager.Instance.ResetTimer();
+                HintManager.Instance.OnSkip();
+                break;
+            case RewardType.FreeHint:
+                GameController.Instance.ui.result.OnWatchAd();
+                break;
+        }
+    }
+
+    public void BuyHint()
+    {
+        int ads = PlayerPrefs.GetInt("adhint", 0);
+        if (ads >= 10)
+        {
+            PlayerPrefs.SetInt("adhint", ads - 10);
+            HintManager.Instance.GetMoreHint();
+        }
+        else
+        {
+            ShowRewardedAd(RewardType.Hint);
+        }
+    }
+
+    public void BuySkip()
+    {
+        int ads = PlayerPrefs.GetInt("adskip", 0);
+        if (ads >= 10)
+        {
+            PlayerPrefs.SetInt("adskip", ads - 10);
+            HintManager.Instance.GetMoreSkip();
+        }
+        else
+        {
+            ShowRewardedAd(RewardType.Skip);
+        }
+    }
+
+    public void BuyNoAds()
+    {
+        Store.Purchase(products[2], OnNoAds);
+    }
+
+    public void Restore()
+    {
+        Store.Restore(OnNoAds);
+    }
+
+    void OnNoAds(bool paid)
+    {
+        if (paid)
+        {
+            PlayerPrefs.SetInt("UsingAd", 0);
+            return;
+        }
+        Controller.Instance.messagePanel.SetUp("抱歉", "购买未完成", "稍后重试");
+        Controller.Instance.messagePanel.Active();
+    }
+
+    public string GetPrice(int id)
+    {
+        return Store.GetPrice(products[id]);
+    }
+
+    public void ToStore()
+    {
+        Application.OpenURL(Controller.GetStoreLink());
+    }
+
+    public void ToFanpage()
+    {
+        FireBaseManager.Instance.LogToFanpage();
+        Application.OpenURL(Controller.fanpageLink);
+    }
+
+    public void ShowLeaderBoard()
+    {
+        LeaderBoardManager.Instance.ShowLeaderBoardsUI();
+    }
+}

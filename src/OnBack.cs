@@ -1,0 +1,7 @@
+/// <summary>
+/// What the phone's back key reaches through BackButton.
+/// </summary>
+public interface OnBack
+{
+    void OnBack();
+}
