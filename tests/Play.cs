@@ -22,6 +22,7 @@ public static class Play
         log = new StringWriter();
         Console.SetOut(TextWriter.Synchronized(log));
         Host.Exceptions.Clear();
+        Input.SetMouse(Vector3.zero, false);
         Game.Start(Data);
         Host.Wait(3);
     }

@@ -66,11 +66,12 @@ namespace UnityEngine
 
         static void Clear()
         {
-            foreach (GameObject root in roots.ToArray())
+            GameObject[] old = roots.ToArray();
+            foreach (GameObject root in old)
             {
                 if (root.activeInHierarchy) Deactivate(root);
-                MarkDestroyed(root);
             }
+            foreach (GameObject root in old) MarkDestroyed(root);
             roots.Clear();
             behaviours.Clear();
             toStart.Clear();
