@@ -53,13 +53,11 @@ public class MasterControl : MonoBehaviour
         switch (rewardType)
         {
             case RewardType.Hint:
-                PlayerPrefs.SetInt("adhint", PlayerPrefs.GetInt("adhint", 0) + 1);
-                HintManager.Instance.ResetTimer();
+                CountAd("adhint");
                 HintManager.Instance.OnHint(true);
                 break;
             case RewardType.Skip:
-                PlayerPrefs.SetInt("adskip", PlayerPrefs.GetInt("adskip", 0) + 1);
-                HintManager.Instance.ResetTimer();
+                CountAd("adskip");
                 HintManager.Instance.OnSkip();
                 break;
             case RewardType.FreeHint:
@@ -68,12 +66,17 @@ public class MasterControl : MonoBehaviour
         }
     }
 
+    /// <summary>One more ad watched towards a pack; the ad timer starts again.</summary>
+    void CountAd(string key)
+    {
+        PlayerPrefs.SetInt(key, PlayerPrefs.GetInt(key, 0) + 1);
+        HintManager.Instance.ResetTimer();
+    }
+
     public void BuyHint()
     {
-        int ads = PlayerPrefs.GetInt("adhint", 0);
-        if (ads >= 10)
+        if (TakeTenAds("adhint"))
         {
-            PlayerPrefs.SetInt("adhint", ads - 10);
             HintManager.Instance.GetMoreHint();
         }
         else
@@ -84,16 +87,26 @@ public class MasterControl : MonoBehaviour
 
     public void BuySkip()
     {
-        int ads = PlayerPrefs.GetInt("adskip", 0);
-        if (ads >= 10)
+        if (TakeTenAds("adskip"))
         {
-            PlayerPrefs.SetInt("adskip", ads - 10);
             HintManager.Instance.GetMoreSkip();
         }
         else
         {
             ShowRewardedAd(RewardType.Skip);
         }
+    }
+
+    /// <summary>A pack costs ten watched ads: true, and they are spent, when there are ten.</summary>
+    bool TakeTenAds(string key)
+    {
+        int ads = PlayerPrefs.GetInt(key, 0);
+        if (ads < 10)
+        {
+            return false;
+        }
+        PlayerPrefs.SetInt(key, ads - 10);
+        return true;
     }
 
     public void BuyNoAds()

@@ -11,7 +11,6 @@ namespace Facebook.Unity
     public interface ILoginResult
     {
         AccessToken AccessToken { get; }
-        string Error { get; }
         string UserName { get; }
     }
 
@@ -39,7 +38,6 @@ namespace Facebook.Unity
         class LoginResult : ILoginResult
         {
             public AccessToken AccessToken { get; } = new AccessToken("local-" + Environment.UserName);
-            public string Error { get; } = null;
             public string UserName { get; } = Environment.UserName;
         }
     }

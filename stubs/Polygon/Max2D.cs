@@ -1,5 +1,5 @@
-// Stand-in for the 2D slicing library's Max2D line renderer. There is no renderer here: it draws nothing,
-// keeps the last settings and counts the lines asked for.
+// Stand-in for the 2D slicing library's Max2D line renderer. There is no renderer here: it draws nothing
+// and counts the lines asked for.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,29 +8,20 @@ public static class Max2D
     /// <summary>How many lines (plain or dashed) were asked for.</summary>
     public static int linesDrawn;
 
-    public static bool border { get; private set; }
-    public static bool smooth { get; private set; }
-    public static float lineWidth { get; private set; }
-    public static Color color { get; private set; }
-
     public static void SetBorder(bool value)
     {
-        border = value;
     }
 
     public static void SetSmooth(bool value)
     {
-        smooth = value;
     }
 
     public static void SetLineWidth(float width)
     {
-        lineWidth = width;
     }
 
     public static void SetColor(Color value)
     {
-        color = value;
     }
 
     public static void DrawLine(Vector2f a, Vector2f b, float z)

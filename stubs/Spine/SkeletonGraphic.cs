@@ -6,22 +6,14 @@ using UnityEngine;
 
 namespace Spine
 {
-    public class TrackEntry
-    {
-    }
-
     public class AnimationState
     {
         /// <summary>The animation name set on each track.</summary>
         public readonly Dictionary<int, string> current = new Dictionary<int, string>();
-        /// <summary>Whether the animation on each track loops.</summary>
-        public readonly Dictionary<int, bool> loop = new Dictionary<int, bool>();
 
-        public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
+        public void SetAnimation(int trackIndex, string animationName, bool loop)
         {
             current[trackIndex] = animationName;
-            this.loop[trackIndex] = loop;
-            return new TrackEntry();
         }
     }
 }

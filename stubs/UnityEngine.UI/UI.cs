@@ -7,10 +7,9 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        /// <summary>The alpha CrossFadeAlpha fades to (applied at once: nothing is drawn).</summary>
-        [NonSerialized] public float crossFadeAlpha = 1f;
 
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { crossFadeAlpha = alpha; }
+        /// <summary>Fades what is drawn: nothing is drawn here.</summary>
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
     }
 
     public class Text : Graphic

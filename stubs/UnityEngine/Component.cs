@@ -61,7 +61,6 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName) => Host.StopCoroutines(this, methodName);
         public void StopCoroutine(Coroutine routine) => Host.StopCoroutine(routine);
-        public void StopAllCoroutines() => Host.StopCoroutines(this, null);
 
         public void Invoke(string methodName, float time) => Host.Invoke(this, methodName, time, -1);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Host.Invoke(this, methodName, time, repeatRate);

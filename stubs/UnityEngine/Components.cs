@@ -69,11 +69,11 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         public bool useWorldSpace = true;
-        public float startWidth, endWidth;
+        public float width;
         public Vector3[] positions = new Vector3[0];
 
         public int positionCount => positions.Length;
-        [Obsolete] public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+        [Obsolete] public void SetWidth(float start, float end) { width = start; }
         [Obsolete] public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
         public void SetPositions(Vector3[] points) { Array.Copy(points, positions, Math.Min(points.Length, positions.Length)); }
     }
@@ -217,7 +217,6 @@ namespace UnityEngine
         }
 
         public void SetBool(string parameter, bool value) { bools[parameter] = value; }
-        public bool GetBool(string parameter) => bools.TryGetValue(parameter, out bool b) && b;
 
         internal override void OnHostEnable() { SetTrigger("Entry"); }
         internal override void OnHostDisable() { epoch++; }

@@ -113,17 +113,11 @@ namespace UnityEngine
         static void Set(string key, object value) { values[key] = JsonSerializer.SerializeToElement(value); }
 
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) { values.Remove(key); }
-        public static void DeleteAll() { values.Clear(); }
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
 
         public static int GetInt(string key, int defaultValue = 0) =>
             values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int i) ? i : defaultValue;
-
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
 
         public static string GetString(string key, string defaultValue = "") =>
             values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;

@@ -427,7 +427,6 @@ namespace UnityEngine
             }
             Input.BeginFrame();
             Time.now += Time.deltaTime;
-            Time.frameCount++;
             foreach (MonoBehaviour mb in toStart.ToArray())
             {
                 if (mb.destroyed) toStart.Remove(mb);

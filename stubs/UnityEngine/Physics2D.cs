@@ -12,7 +12,6 @@ namespace UnityEngine
         public float angularDrag = 0.05f;
         public float gravityScale = 1f;
         public bool simulated = true;
-        public Vector2 velocity;
 
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
 
@@ -23,8 +22,6 @@ namespace UnityEngine
     {
         public bool isTrigger;
         public Vector2 offset;
-
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
 
         /// <summary>The collider's outline in its object's local space.</summary>
         internal virtual Vector2[] LocalOutline() => new Vector2[0];
@@ -69,7 +66,6 @@ namespace UnityEngine
 
         public int pathCount => 1;
         public Vector2[] GetPath(int index) => points;
-        public void SetPath(int index, Vector2[] path) { points = path; }
 
         internal override Vector2[] LocalOutline()
         {

@@ -59,8 +59,6 @@ namespace UnityEngine
 
         float WorldAngle => localEulerAngles.z + (parentValue == null ? 0 : parentValue.WorldAngle);
 
-        public Vector3 eulerAngles => new Vector3(0, 0, WorldAngle);
-
         public Vector3 lossyScale
         {
             get

@@ -13,14 +13,11 @@ namespace UnityEngine
 
         public static Vector2 zero => new Vector2(0, 0);
         public static Vector2 one => new Vector2(1, 1);
-        public static Vector2 up => new Vector2(0, 1);
-        public static Vector2 right => new Vector2(1, 0);
 
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
         public float sqrMagnitude => x * x + y * y;
         public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 
-        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
         public static Vector2 Reflect(Vector2 direction, Vector2 normal) => direction - 2f * Dot(direction, normal) * normal;
@@ -50,8 +47,6 @@ namespace UnityEngine
 
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
-        public static Vector3 up => new Vector3(0, 1, 0);
-        public static Vector3 right => new Vector3(1, 0, 0);
 
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -84,7 +79,6 @@ namespace UnityEngine
         public static Color black => new Color(0, 0, 0);
         public static Color white => new Color(1, 1, 1);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f);
-        public static Color clear => new Color(0, 0, 0, 0);
 
         public static Color Lerp(Color a, Color b, float t)
         {
@@ -108,9 +102,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
-        public const float Deg2Rad = PI / 180f;
-        public const float Rad2Deg = 180f / PI;
+        public const float Deg2Rad = (float)Math.PI / 180f;
 
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int i) => Math.Abs(i);
@@ -123,11 +115,8 @@ namespace UnityEngine
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
-        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-        public static int RoundToInt(float f) => (int)Math.Round(f);
     }
 
     /// <summary>The engine's random numbers: one generator with a fixed seed, so runs repeat.</summary>
@@ -135,21 +124,14 @@ namespace UnityEngine
     {
         static System.Random generator = new System.Random(1);
 
-        public static void InitState(int seed) { generator = new System.Random(seed); }
         public static int Range(int min, int max) => max <= min ? min : generator.Next(min, max);
         public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
-        public static float value => (float)generator.NextDouble();
     }
 
     /// <summary>Simulated time: each frame of the player loop advances it by deltaTime.</summary>
     public static class Time
     {
         internal static double now;
-        public static float time => (float)now;
         public static float deltaTime => 1f / 60f;
-        public static float fixedDeltaTime => 1f / 60f;
-        public static float unscaledDeltaTime => 1f / 60f;
-        public static float realtimeSinceStartup => (float)now;
-        public static int frameCount { get; internal set; }
     }
 }
