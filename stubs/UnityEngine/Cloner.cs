@@ -54,7 +54,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) continue;
                     if (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) yield return f;
                 }
             }

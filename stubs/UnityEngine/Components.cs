@@ -83,8 +83,8 @@ namespace UnityEngine
     {
         public float duration = 1f;
         public bool loop;
-        [Obsolete] public Color startColor = Color.white;
-        [Obsolete] public float startLifetime = 1f;
+        public Color startColor = Color.white;
+        public float startLifetime = 1f;
         [NonSerialized] bool playing;
         [NonSerialized] double startedAt;
 
