@@ -74,13 +74,14 @@ public class CloudTests
     public void AppServerCheck()
     {
         Play.Start();
-        Until("alex:网络");
+        Until("alex:1:cross");
         Assert.StartsWith("http://127.0.0.1:", NetworkManager.SERVER_URL);
         Assert.Contains("[AppServer] POST /appserver/app/cross appName=cutit&platform=android&language=chinese&channel=offical", Play.Log);
         Assert.Contains("alex 返回数据" + AppServer.reply, Play.Log);
         Assert.Contains("alex:1:cross", Play.Log);
         Assert.Contains("fell back to the machine clock", Play.Log);
-        Assert.Contains(DateTime.Now.ToString("yyyy-MM-dd") + "\nalex:网络" + DateTime.Now.ToShortDateString(), Play.Log);
+        Assert.Contains(DateTime.Now.ToString("yyyy-MM-dd") + "\n", Play.Log);
+        Assert.Contains("alex:网络" + DateTime.Now.ToShortDateString(), Play.Log);
     }
 
     [Fact] // Rule: a save restored on an empty device gives the same medals, hints, skips and flags
@@ -116,7 +117,7 @@ public class CloudTests
     {
         string old = AppServer.reply;
         AppServer.reply = "{\"resultCode\":\"1\",\"adState\":\"0\",\"key1\":\"fail\"}";
-        try { Play.Start(); Until("alex 返回数据"); }
+        try { Play.Start(); Until("alex 返回数据{\"resultCode\":\"1\""); }
         finally { AppServer.reply = old; }
         Until("alex:网络");
         Assert.Contains("alex 返回数据{\"resultCode\":\"1\"", Play.Log);

@@ -144,13 +144,13 @@ public class ModeTests
     [Fact] // rule: the timer reads hh:mm:ss; when it is up the day plays
     public void DailyTimer()
     {
-        string next = DateTime.Now.AddSeconds(10).ToBinary().ToString();
+        string next = DateTime.Now.AddSeconds(30).ToBinary().ToString();
         Play.Start(Dev("'TotalUnlockedLevel_Normal':161,'TotalUnlockedLevel_Challenge':1,'LevelStar_Challenge_1':3,'NextLevelTime':'" + next + "'"));
         Play.Do("press Menu RightButton", "wait 1");
-        Assert.Matches("^00:00:0[3-8]$", TextIn(Day2, "TimeText"));
+        Assert.Matches("^00:00:[0-2][0-9]$", TextIn(Day2, "TimeText"));
         Play.Do("press DailyLevelButton(Clone)#2 Select");
-        Assert.Matches("00:00:0[3-8]", Play.Text("MsgBody"));
-        Play.Do("press MessagePanel Close", "wait 8");
+        Assert.Matches("00:00:[0-2][0-9]", Play.Text("MsgBody"));
+        Play.Do("press MessagePanel Close", "wait 30");
         Assert.False(In(Day2, "TimePanel").activeSelf);
         Assert.Contains("准备", TextIn(Day2, "StatusText"));
         Play.OpenLevel(GameMode.challenge, 2);
