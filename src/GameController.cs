@@ -67,17 +67,18 @@ public class GameController : MonoBehaviour, IOnLevelFinished, ICleanable
 
     private void Update()
     {
+        bool isStarting = Input.GetMouseButtonDown(0) && ui.canPress;
+        if (!isStarting && !isCutting)
+        {
+            return;
+        }
         Vector2 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        if (Input.GetMouseButtonDown(0) && ui.canPress)
+        if (isStarting)
         {
             isCutting = true;
             startPos = pos;
             ui.startPosPointer.gameObject.SetActive(true);
             ui.endPosPointer.gameObject.SetActive(true);
-        }
-        if (!isCutting)
-        {
-            return;
         }
         ui.UpdatePointer(transform.InverseTransformPoint(startPos), transform.InverseTransformPoint(pos));
         if (!Input.GetMouseButton(0))

@@ -143,9 +143,9 @@ namespace UnityEngine
 
         internal static IEnumerable<T> All<T>() where T : Component
         {
-            foreach (Component c in components.ToArray())
+            for (int i = 0; i < components.Count; i++)
             {
-                if (c is T t && !c.destroyed) yield return t;
+                if (components[i] is T t && !t.destroyed) yield return t;
             }
         }
 
@@ -199,7 +199,7 @@ namespace UnityEngine
         }
 
         /// <summary>Sends a message to every script of every active object (OnApplicationFocus, ...).</summary>
-        public static void Broadcast(string name, object value)
+        static void Broadcast(string name, object value)
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
