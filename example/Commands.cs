@@ -2,6 +2,8 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -12,7 +14,8 @@ public static class Commands
 
     public static void Run(string line)
     {
-        string[] w = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        // A name with a space is written in double quotes: "Main Camera".
+        string[] w = Regex.Matches(line, "\"[^\"]*\"|\\S+").Select(m => m.Value.Trim('"')).ToArray();
         if (w.Length == 0 || w[0].StartsWith("#")) return;
         Console.WriteLine("> " + line.Trim());
         try
@@ -23,9 +26,10 @@ public static class Commands
                 case "frames": Host.Frames(int.Parse(w[1])); break;
                 case "press": Press(Find(w[1]), w[2], w.Length > 3 ? w[3] : null); break;
                 case "swipe": Swipe(new Vector2(F(w[1]), F(w[2])), new Vector2(F(w[3]), F(w[4]))); break;
-                case "trigger": Find(w[1]).SendMessage("OnTriggerEnter2D", Find(w[2]).GetComponent<Collider2D>()); break;
-                case "leave": Find(w[1]).SendMessage("OnTriggerExit2D", Find(w[2]).GetComponent<Collider2D>()); break;
-                case "collide": Find(w[1]).SendMessage("OnCollisionEnter2D", new Collision2D { collider = Find(w[2]).GetComponent<Collider2D>() }); break;
+                case "trigger": Find(w[1]).SendMessage("OnTriggerEnter2D", Collider(w[2])); break;
+                case "leave": Find(w[1]).SendMessage("OnTriggerExit2D", Collider(w[2])); break;
+                case "collide": Find(w[1]).SendMessage("OnCollisionEnter2D", new Collision2D { collider = Collider(w[2]) }); break;
+                case "toggle": Toggle toggle = Find(w[1]).GetComponent<Toggle>() ?? throw new ArgumentException("no toggle on " + w[1]); toggle.isOn = !toggle.isOn; break;
                 case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); Host.Frame(); break;
                 case "show": Show(Find(w[1]).transform, ""); break;
                 case "prefs": foreach (var p in PlayerPrefs.All.OrderBy(p => p.Key)) Console.WriteLine(p.Key + " = " + p.Value); break;
@@ -51,6 +55,8 @@ public static class Commands
         if (found == null) throw new ArgumentException("no object " + name);
         return found;
     }
+
+    static Collider2D Collider(string name) => Find(name).GetComponent<Collider2D>() ?? throw new ArgumentException("no collider on " + name);
 
     static System.Collections.Generic.IEnumerable<GameObject> All(string name)
     {
@@ -100,10 +106,13 @@ public static class Commands
         Host.Frame();
     }
 
+    static string N(float f) => f.ToString("0.##", CultureInfo.InvariantCulture);
+    static string V(Vector3 v) => "(" + N(v.x) + "," + N(v.y) + ")";
+
     static void Show(Transform t, string indent)
     {
         GameObject go = t.gameObject;
-        string line = indent + go.name + (go.activeSelf ? "" : " (inactive)");
+        string line = indent + go.name + (go.activeSelf ? "" : " (inactive)") + " pos=" + V(t.position);
         foreach (Component c in go.GetComponents<Component>())
         {
             if (c is Text text) line += " text=\"" + text.text.Replace("\n", "\\n") + "\" color=" + ColorUtility.ToHtmlStringRGBA(text.color);
@@ -113,6 +122,14 @@ public static class Commands
             else if (c is Slider slider) line += " value=" + slider.value.ToString(CultureInfo.InvariantCulture);
             else if (c is Toggle toggle) line += " on=" + toggle.isOn;
             else if (c is Button button && !button.interactable) line += " (not interactable)";
+            else if (c is Animator animator) line += (animator.lastTrigger != null ? " trigger=" + animator.lastTrigger : "") + string.Concat(animator.bools.Select(b => " " + b.Key + "=" + b.Value));
+            else if (c is LineRenderer lr) line += " points=" + string.Join(" ", lr.positions.Select(p => V(p)));
+            else if (c is Rigidbody2D body) line += " drag=" + N(body.drag) + " gravity=" + N(body.gravityScale);
+            else if (c is HingeJoint2D joint) line += " connected=" + (joint.connectedBody != null ? joint.connectedBody.name : "none");
+            else if (c is Collider2D col) line += (col is BoxCollider2D box ? " size=" + V(box.size) : "") + " offset=" + V(col.offset) + (col.enabled ? "" : " (disabled)");
+            else if (c is MeshFilter mf) line += " vertices=" + (mf.mesh != null ? mf.mesh.vertices.Length : 0);
+            else if (c is SkeletonGraphic sg) line += " animation=" + (sg.AnimationState.current.TryGetValue(0, out string name) ? name : "none");
+            else if (c is ParticleSystem ps) line += " playing=" + ps.isPlaying;
         }
         Console.WriteLine(line);
         foreach (Transform child in t) Show(child, indent + "  ");

@@ -52,6 +52,11 @@ public class FireBaseManager : MonoBehaviour
 		Controller.Instance.SetUpPlayerPassedDataDaily(config.GetValue("player_passed_daily").StringValue);
 		isFetchedCompleted = true;
 		MenuController.Instance.CheckForUpdate(config.GetValue("version").StringValue);
+		GameMode eventMode;
+		if (Enum.TryParse(config.GetValue("event").StringValue, true, out eventMode))
+		{
+			MenuController.Instance.SetActiveEvent(eventMode);
+		}
 	}
 
 

@@ -40,9 +40,15 @@ public class GameController : MonoBehaviour, IOnLevelFinished, ICleanable
         gameObject.SetActive(false);
     }
 
+    /// <summary>Also drops a result still to come and closes a shown one: the level is being left.</summary>
     public void Clean()
     {
         isCutting = false;
+        ui.StopWaitForResult();
+        if (ui.result.gameObject.activeSelf)
+        {
+            ui.result.Back();
+        }
         levelGenerator.Clean();
         collector.Clean();
         ui.Clean();

@@ -80,6 +80,7 @@ public class IronSourceAdManager : MonoBehaviour,IAdsController {
 		// IsInterstitialReady always returns true, so this branch is always taken.
 		if (IsInterstitialReady()) {
 			Debug.Log ("SHOW INTER IS");
+			U8SDKInterface.Instance.ShowInterstitialAds ();
 			// Reloads two seconds after showing. On the fallback path it reloads at once.
 			Invoke ("LoadInterstitial", 2f);
 			return true;

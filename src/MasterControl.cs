@@ -73,13 +73,14 @@ public class MasterControl : MonoBehaviour
         HintManager.Instance.ResetTimer();
     }
 
+    /// <summary>A pack for ten watched ads; below ten, one more ad when the ad timer allows it.</summary>
     public void BuyHint()
     {
         if (TakeTenAds("adhint"))
         {
             HintManager.Instance.GetMoreHint();
         }
-        else
+        else if (HintManager.Instance.canWatchAd)
         {
             ShowRewardedAd(RewardType.Hint);
         }
@@ -91,7 +92,7 @@ public class MasterControl : MonoBehaviour
         {
             HintManager.Instance.GetMoreSkip();
         }
-        else
+        else if (HintManager.Instance.canWatchAd)
         {
             ShowRewardedAd(RewardType.Skip);
         }

@@ -143,7 +143,7 @@ public class HintTests
         NoErrors();
     }
 
-    // Job 8: the ad chain inited; the interstitial between levels through it.
+    // Job 8: the ad chain inited; the interstitial between levels through it to the ad SDK; none with ads off.
     [Fact]
     public void Ads_InterstitialThroughChain()
     {
@@ -151,11 +151,14 @@ public class HintTests
         Assert.Contains("INIT IS ADS CONTROLLER", Play.Log);
         Assert.DoesNotContain("SHOW INTER IS", Play.Log);
         Play.OpenLevel(GameMode.normal, 1);
-        Assert.Contains("SHOW INTER IS", Play.Log);
+        Assert.Contains("SHOW INTER IS\n[U8SDK] ShowInterstitialAds", Play.Log);
         NoErrors();
+        Start(",\"UsingAd\":0");
+        Play.OpenLevel(GameMode.normal, 1);
+        Assert.DoesNotContain("ShowInterstitialAds", Play.Log);
     }
 
-    // Rule: after an ad, 3 minutes counted on the buttons, with no ad and nothing given.
+    // Rule: after an ad, 3 minutes counted on the buttons, with no ad (Get More neither) and nothing given.
     [Fact]
     public void AdTimer_ThreeMinutes()
     {
@@ -168,10 +171,11 @@ public class HintTests
         int lines = Max2D.linesDrawn;
         Do("wait 100", OpenHints, "press HintPanel UseHint", "wait 1");
         Assert.True(Play.Active("HintPanel"));
+        Do("press HintPanel GetMoreHint", "wait 1", OpenSkips, "press SkipPanel GetMoreSkip", "wait 1");
         Assert.Equal(1, Ads);
         Assert.Equal(lines, Max2D.linesDrawn);
         Assert.Equal(0, Pref("adhint"));
-        Do("press HintPanel Close", "wait 80");
+        Do("wait 80");
         Assert.Equal("提示", Play.Text("HintAdText"));
         Do(OpenHints, "press HintPanel UseHint", "wait 1");
         Assert.Equal(2, Ads);
@@ -250,7 +254,10 @@ public class HintTests
         Assert.Equal("购买未完成", Play.Text("MsgBody"));
         Assert.True(PrefInfo.IsUsingAd());
         Play.OpenLevel(GameMode.normal, 1);
-        Assert.Contains("SHOW INTER IS", Play.Log);
+        Assert.Contains("SHOW INTER IS\n[U8SDK] ShowInterstitialAds", Play.Log);
         NoErrors();
+        Start(",\"UsingAd\":0");
+        Play.OpenLevel(GameMode.normal, 1);
+        Assert.DoesNotContain("ShowInterstitialAds", Play.Log);
     }
 }

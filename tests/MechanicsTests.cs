@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -164,6 +165,31 @@ public class MechanicsTests
         Play.Do("wait 0.5");
         Near(at.x, at.y, Pos("Platform"));
         Near(at.x, at.y, Pos("Carried"));
+        Clean();
+    }
+
+    [Fact] // Water: a plastic box floats with drag, leaving restores the drag; a wooden one rises.
+    public void StarBoxInWater()
+    {
+        Start(4);
+        Play.OpenLevel(GameMode.normal, 5);
+        Rigidbody2D body = Play.Get<Rigidbody2D>("StarBox2");
+        Play.Do("trigger StarBox2 Water");
+        Assert.Equal((3f, 0f), (body.drag, body.gravityScale));
+        Play.Do("leave StarBox2 Water");
+        Assert.Equal((0f, 0.05f), (body.drag, body.angularDrag));
+        typeof(StarBox).GetField("mat", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Play.Get<StarBox>("StarBox2"), BlockMaterial.Wood);
+        Play.Do("trigger StarBox2 Water");
+        Assert.Equal(-1f, body.gravityScale);
+        Clean();
+    }
+
+    [Fact] // Leaving the level at once (Retry, Back) is clean, and every start reuses the laser's one sparkle.
+    public void LeavingAtOnceReusesTheSparkle()
+    {
+        Start(4);
+        for (int i = 0; i < 3; i++) Play.Do("press LevelButton(Clone)#5 Select", "wait 0.2", "press GameUI Retry", "wait 0.2", "press GameUI Back", "wait 1");
+        Assert.Equal(1, Play.Find("EffectManager").GetComponentsInChildren<Transform>(true).Count(t => t.name == "Smoke(Clone)"));
         Clean();
     }
 

@@ -45,8 +45,8 @@ public class ModeTests
         Assert.True(On("MsgConnectionPanel", "ChallengeTitle"));
         Play.Do("press MessagePanel Close", "wait 1", "focus on", "wait 1");
         Assert.True(On("NormalTitle", "NormalHolder", "MsgConnectionPanel"));
-        Play.Do("press MessagePanel Close", "net on", "press Menu SetActiveEvent halloween", "press Menu BelowButton", "wait 1");
-        Assert.True(On("HalloweenTitle", "HalloweenHolder"));
+        Play.Do("press MessagePanel Close", "net on", "press Menu BelowButton", "wait 1");
+        Assert.True(On("NormalTitle") && !Play.Active("HalloweenButton"));
     }
 
     [Fact] // job 2: hardest chapters locked by normal progress; an unlock offers hardest mode
@@ -66,7 +66,7 @@ public class ModeTests
         Assert.Matches("困难模式[\\s\\S]*章节 2[\\s\\S]*解锁了", Play.Text("ConfirmText"));
         Play.Find("LevelList").transform.localPosition = new Vector3(0, 800, 0);
         Play.Do("press ConfirmPanel TryNow", "wait 2");
-        Assert.True(On("Menu", "HardestTitle") && !Play.Active("ConfirmPanel"));
+        Assert.True(On("Menu", "HardestTitle") && !Play.Active("ConfirmPanel") && !Play.Active("ResultPanel"));
         Assert.True(Play.Find("LevelList").transform.localPosition.y < 1);
         Assert.False(Play.Active(Lock(2)));
     }
@@ -88,12 +88,13 @@ public class ModeTests
         Assert.False(On("GameUI"));
     }
 
-    [Fact] // job 4: Halloween's theme, music and levels
+    [Fact] // job 4: the fetched event shows its button; Halloween's theme, music and levels
     public void Halloween()
     {
-        Play.Start(Dev("'TotalUnlockedLevel_Normal':161"));
+        Play.Start(Dev("'TotalUnlockedLevel_Normal':161", "event", "halloween"));
+        Assert.True(On("HalloweenButton") && !Play.Active("ChristmasButton"));
         Play.ClearLog();
-        Play.Do("press Menu SetActiveEvent halloween", "press Menu BelowButton", "wait 1");
+        Play.Do("press Menu BelowButton", "wait 1");
         Assert.True(On("HalloweenTitle", "HalloweenDecor"));
         Assert.Contains("Music plays halloweenTheme", Play.Log);
         Play.OpenLevel(GameMode.halloween, 1);

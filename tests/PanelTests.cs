@@ -79,8 +79,7 @@ public class PanelTests
         Assert.Equal((1, "感谢你的评分", false), (PlayerPrefs.GetInt("Rate", 0), Play.Text("MsgHeader"), Play.Active("Rate")));
         Play.Do("press MessagePanel Close", "wait 1", "press Rate Active false", "wait 1", "press Rate SelectStar 1", "press Rate Submit");
         Assert.True(Play.Active("RateFeedbackPanel") && !Play.Active("RateRatePanel"));
-        Play.Get<Toggle>("ReviewToggle3").isOn = true;
-        Play.Do("press Rate SubmitReview", "wait 1");
+        Play.Do("toggle ReviewToggle3", "press Rate SubmitReview", "wait 1");
         Assert.Contains("LOG reivew 2", Play.Log);
         Assert.Equal("提交完成", Play.Text("MsgHeader"));
         Play.Do("press MessagePanel Close", "wait 1");

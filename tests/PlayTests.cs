@@ -140,6 +140,18 @@ public class PlayTests
         NoErrors();
     }
 
+    // Rule: a level left while its result is to come (the stuck panel's skip) drops that result.
+    [Fact]
+    public void LeftLevelDropsItsResult()
+    {
+        Play.Start();
+        Open(1);
+        Play.Do(Close[0], "wait 61", "swipe -3 1 3 1", "trigger Star Block", "wait 0.3", "press HintPanelStuck Skip", "wait 2");
+        Is("<color=#878787>00</color>2", "LevelNumberText");
+        Assert.False(Play.Active("ResultPanel"));
+        NoErrors();
+    }
+
     // Job 5: first star and collector levels show their tutorial once; tutorial-list levels show their hint.
     [Fact]
     public void Tutorials()

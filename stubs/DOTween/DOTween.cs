@@ -76,7 +76,7 @@ namespace DG.Tweening
             }
         }
 
-        public void Kill(bool complete = false)
+        internal void Stop(bool complete)
         {
             if (killed)
             {
@@ -160,6 +160,18 @@ namespace DG.Tweening
                 left -= length;
             }
             return closed ? points[0] : points[points.Length - 1];
+        }
+    }
+
+    public static class TweenExtensions
+    {
+        /// <summary>Stops the tween; as in the library, a null tween (one not made yet) is ignored.</summary>
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (t != null)
+            {
+                t.Stop(complete);
+            }
         }
     }
 

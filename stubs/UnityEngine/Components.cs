@@ -92,6 +92,9 @@ namespace UnityEngine
         public void Stop() { playing = false; }
         public bool isStopped => !playing || (!loop && Time.now >= startedAt + duration);
         public bool isPlaying => !isStopped;
+
+        /// <summary>As in the engine, deactivating the object stops its particle system.</summary>
+        internal override void OnHostDisable() { playing = false; }
     }
 
     public class AudioClip : Object
@@ -190,7 +193,8 @@ namespace UnityEngine
         }
 
         [SerializeField] List<AnimationEvent> events = new List<AnimationEvent>();
-        [NonSerialized] readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        /// <summary>Host: the bools set.</summary>
+        [NonSerialized] public readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         [NonSerialized] int epoch;
         /// <summary>Host: the last trigger set.</summary>
         [NonSerialized] public string lastTrigger;
