@@ -302,7 +302,7 @@ public class Controller : MonoBehaviour {
 	public void SetUpPlayerPassedDataDaily(string value)
 	{
 		Debug.Log("DONE SETTING Data");
-		dailyPlayerPassedTotal = GetValue(value, json);
+		dailyPlayerPassedTotal = GetValue(value, json_daily);
 	}
 
 	public static List<string> GetValue(string json, string defaultValue) {

@@ -13,7 +13,7 @@ public class DailyChallengeLevelButton : LevelButton {
 	public override void SetUp(LevelData levelData, IOnButtonSelected listenner, Color color, GameMode mode) {
 		int totalStar = PrefInfo.GetTotalStarForLevel(levelData.level, mode);
 		bool isUnlocked = PrefInfo.IsThisLevelUnlocked(levelData.level, mode);
-		bool isLatest = PrefInfo.GetSelectedLevel(mode) == level || PrefInfo.IsThisLevelUnlocked(level-1, mode);
+		bool isLatest = PrefInfo.GetSelectedLevel(mode) == levelData.level || PrefInfo.IsThisLevelUnlocked(levelData.level-1, mode);
 		
 		if(totalStar == this.totalStar && this.isUnlocked == isUnlocked && isLatest == this.isLatest) {
 			canReInit = false;
@@ -75,7 +75,7 @@ public class DailyChallengeLevelButton : LevelButton {
 	{
 		gameObject.SetActive(true);
 		try {
-			UpdatePlayerPassed(Controller.Instance.hardestPlayerPassedTotal[level-1]);
+			UpdatePlayerPassed(Controller.Instance.dailyPlayerPassedTotal[level-1]);
 		} catch {
 			UpdatePlayerPassed("2433/5394");
 		}
@@ -130,7 +130,7 @@ public class DailyChallengeLevelButton : LevelButton {
 
 	public override void Refresh(int currentLevel) {
 		try {
-			UpdatePlayerPassed(Controller.Instance.hardestPlayerPassedTotal[level-1]);
+			UpdatePlayerPassed(Controller.Instance.dailyPlayerPassedTotal[level-1]);
 		} catch {
 			UpdatePlayerPassed("2433/5394");
 		}

@@ -73,7 +73,7 @@ public class DailyChallengeManager : MonoBehaviour {
 	}
 
 	void OnApplicationPause(bool pause) {
-		if(pause) {
+		if(!pause) {
 			StartCoroutine(MasterControl.Instance.GetRealTime(delegate(DateTime now) {
 				currentTime = now;
 			}));

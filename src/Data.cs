@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 [System.Serializable]
-public class Data : MonoBehaviour {
+public class Data {
 	public List<LevelData> data;
 	
 	public Data() {

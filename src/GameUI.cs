@@ -143,6 +143,7 @@ public class GameUI : MonoBehaviour,ICleanable {
                 lastTouchPos = GetMidpoint(touch0, touch1);
                 float move = (lastTouchPos - firstTouchPos).y;
                 scroller.value -= move / 2000;
+                firstTouchPos = lastTouchPos;
                 canPress = false;
             }
             else if (touch0.phase.Equals(TouchPhase.Stationary))
@@ -159,6 +160,7 @@ public class GameUI : MonoBehaviour,ICleanable {
                 touchTimer = 0f;
                 canPress = true;
             }
+            if (touch1.phase.Equals(TouchPhase.Ended)) canPress = true;
         }
     }
 
@@ -310,7 +312,7 @@ public class GameUI : MonoBehaviour,ICleanable {
         totalStarText.gameObject.active = false;
         totalSliceText.gameObject.active = true;
         totalMassText.gameObject.active = true;
-        if (!totalMassText.text.Equals(currentMass + "/" + totalMass)) StartCoroutine(Poppop(totalMassText.transform));
+        if (!totalMassText.text.Equals((int)currentMass + "/" + totalMass)) StartCoroutine(Poppop(totalMassText.transform));
         if (!totalSliceText.text.Equals(currentCut + "/" + totalCut))
         {
             sliceTextTransform.localPosition = defPos;

@@ -26,6 +26,7 @@ public class LevelButton : MonoBehaviour, IButtonSelectListenner, ICleanable
 
     protected Vector3 defaultScale;
     protected Vector3 maxScale;
+    protected Color defaultCornerColor;
 
     protected int totalStar = -1;
     public GameMode mode;
@@ -39,6 +40,7 @@ public class LevelButton : MonoBehaviour, IButtonSelectListenner, ICleanable
         _transform = transform;
         defaultScale = _transform.localScale;
         maxScale = defaultScale + new Vector3(0.1f, 0.1f);
+        defaultCornerColor = corner.color;
     }
 
     public virtual void Active(int currentLevel = 1)
@@ -73,6 +75,7 @@ public class LevelButton : MonoBehaviour, IButtonSelectListenner, ICleanable
             panel.sprite = defaultSprite;
         }
         panel.color = Color.gray;
+        corner.color = defaultCornerColor;
         for (int i = 0; i < 3; i++)
         {
             stars[i].SetActive(false);
@@ -87,8 +90,8 @@ public class LevelButton : MonoBehaviour, IButtonSelectListenner, ICleanable
         
         int newTotalStar = PrefInfo.GetTotalStarForLevel(levelData.level, mode);
         bool newIsUnlocked = PrefInfo.IsThisLevelUnlocked(levelData.level, mode);
-        bool newIsLatest = (PrefInfo.GetSelectedLevel(mode) == level ||
-            PrefInfo.IsThisLevelUnlocked(level - 1, mode));
+        bool newIsLatest = (PrefInfo.GetSelectedLevel(mode) == levelData.level ||
+            PrefInfo.IsThisLevelUnlocked(levelData.level - 1, mode));
         
         // check change in memory, break if no change
         if (newTotalStar == totalStar && isUnlocked == newIsUnlocked && newIsLatest == isLatest)

@@ -75,6 +75,7 @@ public class Rate : MonoBehaviour, OnBack
         submitReviewBtn.sprite = notSelectedSprite;
 
         selectedIndex = -1;
+        openRateTime = default(DateTime);
 
         this.isTypeOfExit = isTypeOfExit;
         if (isTypeOfExit)
@@ -260,7 +261,7 @@ public class Rate : MonoBehaviour, OnBack
 
     void OnApplicationFocus(bool focus)
     {
-        if (IsActive() && focus)
+        if (IsActive() && focus && openRateTime != default(DateTime))
         {
 
             if (DateTime.Now.Subtract(openRateTime).TotalSeconds < 2)

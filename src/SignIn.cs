@@ -301,10 +301,10 @@ public class SignIn : MonoBehaviour, OnBack
         {
             SignIn.InsteadLocalTime = DateTime.UtcNow;
             TimeZone currentTimeZone2 = TimeZone.CurrentTimeZone;
-            TimeSpan utcOffset2 = currentTimeZone2.GetUtcOffset(DateTime.UtcNow);
+            TimeSpan utcOffset2 = currentTimeZone2.GetUtcOffset(DateTime.Now);
             SignIn.local = DateTime.UtcNow + utcOffset2;
             SignIn.Local_st = SignIn.local.ToString();
-            result = DateTime.UtcNow;
+            result = SignIn.local;
         }
         return result;
     }

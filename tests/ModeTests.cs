@@ -71,14 +71,27 @@ public class ModeTests
         Assert.False(Play.Active(Lock(2)));
     }
 
-    [Fact] // job 3: day 1 plays; once passed, day 2 counts down 24 h
+    static void Fingers(params TouchPhase[] phases)
+    {
+        Input.touchList.Clear();
+        foreach (TouchPhase phase in phases) Input.touchList.Add(new Touch { phase = phase, position = new Vector2(300, 600 + 99 * Input.touchList.Count) });
+        Host.Frame();
+    }
+
+    [Fact] // job 3: day 1 plays (daily passed counts, default on a bad value; a two-finger scroll); once passed, day 2 counts down 24 h
     public void DailyChallenge()
     {
-        Play.Start(Dev("'TotalUnlockedLevel_Normal':161"));
+        Play.Start(Dev("'TotalUnlockedLevel_Normal':161", "player_passed_daily", "oops"));
         Play.Do("press Menu RightButton", "wait 1");
         Assert.Contains("准备", TextIn("DailyLevelButton(Clone)#1", "StatusText"));
+        Assert.StartsWith("80/", TextIn("DailyLevelButton(Clone)#1", "PassedText"));
         Play.OpenLevel(GameMode.challenge, 1);
         Assert.True(On("GameUI"));
+        Fingers(TouchPhase.Began, TouchPhase.Began);
+        Fingers(TouchPhase.Moved, TouchPhase.Ended);
+        Fingers(TouchPhase.Ended);
+        Fingers();
+        Assert.True(GameController.Instance.ui.canPress);
         Play.Do("trigger Star Block", "wait 1", "press ResultPanel NextLevel", "wait 2");
         Assert.True(On("Menu") && In(Day2, "TimePanel").activeSelf);
         Assert.StartsWith("23:59:5", TextIn(Day2, "TimeText"));
@@ -149,6 +162,10 @@ public class ModeTests
         Play.Start(Dev("'TotalUnlockedLevel_Normal':161,'TotalUnlockedLevel_Challenge':1,'LevelStar_Challenge_1':3,'NextLevelTime':'" + next + "'"));
         Play.Do("press Menu RightButton", "wait 1");
         Assert.Matches("^00:00:[0-2][0-9]$", TextIn(Day2, "TimeText"));
+        Play.Do("pause on", "frames 2");
+        System.Threading.Thread.Sleep(3000);
+        Play.Do("pause off", "frames 2", "wait 1");
+        Assert.InRange(TimeSpan.Parse(TextIn(Day2, "TimeText")).TotalSeconds, 0, (DateTime.FromBinary(long.Parse(next)) - DateTime.Now).TotalSeconds + 1);
         Play.Do("press DailyLevelButton(Clone)#2 Select");
         Assert.Matches("00:00:[0-2][0-9]", Play.Text("MsgBody"));
         Play.Do("press MessagePanel Close", "wait 30");

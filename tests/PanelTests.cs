@@ -47,8 +47,22 @@ public class PanelTests
         finally { Controller.TEST_MODE = false; }
     }
 
-    [Fact] // Job 2: sign-in: offline message; day 1 rewards, marks, counts down; again refused
+    [Fact] // Job 2: sign-in: offline message; day 1 rewards, marks, counts down; again refused, till the local tomorrow
     public void SignInDayOne()
+    {
+        // A zone whose date is not UTC's now: the time server is unreachable here, so the fallback clock counts.
+        string zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", DateTime.UtcNow.Hour >= 10 ? "Etc/GMT-14" : "Etc/GMT+12");
+        TimeZoneInfo.ClearCachedData();
+        try { SignInDayOneHere(); }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
+    }
+
+    static void SignInDayOneHere()
     {
         Play.Start();
         Play.Do("net off", "press Controller OpenSignPanel", "wait 1");
@@ -68,7 +82,9 @@ public class PanelTests
     public void RateAndExit()
     {
         Play.Start();
-        Play.Do("press Rate Active false", "wait 1", "press Rate SelectStar 4");
+        Play.Do("press Rate Active false", "wait 1", "focus on", "wait 1");
+        Assert.True(Play.Active("Rate") && PlayerPrefs.GetInt("Rate", 0) == 0);
+        Play.Do("press Rate SelectStar 4");
         Assert.True(Play.Active("RateRatePanel") && !Play.Active("RateExitPanel"));
         Assert.Equal("EXCELLENT!!!", Play.Text("RateRateText"));
         Play.ClearLog();
@@ -77,7 +93,9 @@ public class PanelTests
         Thread.Sleep(2100);
         Play.Do("focus on", "wait 1");
         Assert.Equal((1, "感谢你的评分", false), (PlayerPrefs.GetInt("Rate", 0), Play.Text("MsgHeader"), Play.Active("Rate")));
-        Play.Do("press MessagePanel Close", "wait 1", "press Rate Active false", "wait 1", "press Rate SelectStar 1", "press Rate Submit");
+        Play.Do("press MessagePanel Close", "wait 1", "press Rate Active false", "wait 1", "focus on", "wait 1");
+        Assert.True(Play.Active("Rate") && !Play.Active("MessagePanel"));
+        Play.Do("press Rate SelectStar 1", "press Rate Submit");
         Assert.True(Play.Active("RateFeedbackPanel") && !Play.Active("RateRatePanel"));
         Play.Do("toggle ReviewToggle3", "press Rate SubmitReview", "wait 1");
         Assert.Contains("LOG reivew 2", Play.Log);
