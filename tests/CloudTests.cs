@@ -9,7 +9,6 @@ public class CloudTests
 {
     static readonly string[] login = { "press Settings Active", "wait 1", "press Settings Save", "wait 1" };
 
-    static void Prefs(string d, string json) => File.WriteAllText(Path.Combine(d, "prefs.json"), "{" + json + "}");
 
     static void Until(string text)
     {
@@ -19,7 +18,7 @@ public class CloudTests
     [Fact] // Job 1: offline Save shows the connection message; online it signs in and stores the snapshot
     public void SaveToCloud()
     {
-        Play.Start(d => Prefs(d, "\"LevelStar_Normal_1\":3,\"LevelStar_Normal_2\":1,\"TotalHint\":7,\"TotalSkip\":2,\"LikeFanPage\":1"));
+        Play.Start(Play.Prefs("\"LevelStar_Normal_1\":3,\"LevelStar_Normal_2\":1,\"TotalHint\":7,\"TotalSkip\":2,\"LikeFanPage\":1"));
         Play.Do("net off");
         Play.Do(login);
         Assert.True(Play.Active("MsgConnectionPanel") && !Play.Active("CloudSavingPanel"));
@@ -87,7 +86,7 @@ public class CloudTests
     [Fact] // Rule: a save restored on an empty device gives the same medals, hints, skips and flags
     public void SnapshotRoundTrip()
     {
-        Play.Start(d => Prefs(d, "\"LevelStar_Normal_1\":3,\"LevelStar_Normal_2\":2,\"LevelHint_Normal_2\":1,\"LevelStar_Hardest_1\":1," +
+        Play.Start(Play.Prefs("\"LevelStar_Normal_1\":3,\"LevelStar_Normal_2\":2,\"LevelHint_Normal_2\":1,\"LevelStar_Hardest_1\":1," +
             "\"LevelStar_Challenge_1\":3,\"LevelStar_Halloween_1\":2,\"TotalHint\":8,\"TotalSkip\":5,\"HardestModePhase\":2," +
             "\"LikeFanPage\":1,\"ShareGame\":1,\"InviteGame\":1,\"UsingAd\":0"));
         Play.Do(login);

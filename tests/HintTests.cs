@@ -11,7 +11,6 @@ public class HintTests
     static int Shown() => Host.Roots.Sum(r => r.GetComponentsInChildren<Transform>().Count(t => t.name == "PointA"));
     static void Do(params string[] c) => Play.Do(c);
     static int Pref(string key, int none = 0) => PlayerPrefs.GetInt(key, none);
-    static void NoErrors() => Assert.Empty(Host.Exceptions);
 
     const string L0 = "<color=#878787>00</color>", OpenHints = "press GameUI ShowHintPanel", OpenSkips = "press GameUI ShowSkipPanel";
     static int Ads => Play.Log.Split("[U8SDK] ShowIncentivizeAds").Length - 1;
@@ -33,7 +32,7 @@ public class HintTests
         Assert.Equal("1", Play.Get<TextMesh>("Number").text);
         Assert.True(Max2D.linesDrawn > lines);
         Assert.Contains("plays hint", Play.Log);
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Job 2: a skip passes the level without medals and opens the next one.
@@ -46,7 +45,7 @@ public class HintTests
         Assert.Equal("2", Play.Text("SkipButtonText"));
         Assert.Equal(0, Pref("LevelStar_Normal_1", -1));
         Assert.Equal(L0 + "2", Play.Text("LevelNumberText"));
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Job 3: no hint left: a failed or unfinished ad gives its message only; a watched one the hint.
@@ -69,7 +68,7 @@ public class HintTests
         Assert.Equal(1, Shown());
         Assert.Equal(1, Pref("adhint"));
         Assert.StartsWith("02:5", Play.Text("HintAdText"));
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Job 4: three medals: a free hint for an ad, then the next level.
@@ -84,7 +83,7 @@ public class HintTests
         Assert.Equal(1, Ads);
         Assert.Equal("4", Play.Text("HintButtonText"));
         Assert.Equal(L0 + "2", Play.Text("LevelNumberText"));
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Job 5: ten ads buy the packs: 15 hints, 10 skips.
@@ -104,7 +103,7 @@ public class HintTests
         Assert.Equal(0, Pref("adhint"));
         Assert.Equal(0, Pref("adskip"));
         Assert.Equal(0, Ads);
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Job 6: a minute on a level opens stuck help; its hint ends the wait.
@@ -124,7 +123,7 @@ public class HintTests
         Assert.Equal(2, Pref("TotalHint"));
         Do("wait 61");
         Assert.False(Play.Active("HintPanelStuck"));
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Job 7: store prices; buying answers unpaid; offline, the connection message.
@@ -140,7 +139,7 @@ public class HintTests
         Do("press MessagePanel Close", "wait 1", "net off", "press Menu ShowLeaderBoard", "wait 1");
         Assert.True(Play.Active("MessagePanel"));
         Assert.True(Play.Active("MsgConnectionPanel"));
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Job 8: the ad chain inited; the interstitial between levels through it to the ad SDK; none with ads off.
@@ -152,7 +151,7 @@ public class HintTests
         Assert.DoesNotContain("SHOW INTER IS", Play.Log);
         Play.OpenLevel(GameMode.normal, 1);
         Assert.Contains("SHOW INTER IS\n[U8SDK] ShowInterstitialAds", Play.Log);
-        NoErrors();
+        Play.NoErrors();
         Start(",\"UsingAd\":0");
         Play.OpenLevel(GameMode.normal, 1);
         Assert.DoesNotContain("ShowInterstitialAds", Play.Log);
@@ -180,7 +179,7 @@ public class HintTests
         Do(OpenHints, "press HintPanel UseHint", "wait 1");
         Assert.Equal(2, Ads);
         Assert.Equal(1, Pref("adhint"));
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Rule: 9 ads play a video, not a pack; a pack takes 10 and keeps the rest.
@@ -198,7 +197,7 @@ public class HintTests
         Assert.Equal(1, Ads);
         Assert.Equal("13", Play.Text("SkipButtonText"));
         Assert.Equal(2, Pref("adskip"));
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Rule: a level's hint is paid once; another level costs one.
@@ -216,7 +215,7 @@ public class HintTests
         Assert.Equal(L0 + "7", Play.Text("LevelNumberText"));
         Assert.Equal("1", Play.Text("HintButtonText"));
         Assert.Equal(1, Pref("LevelHint_Normal_7"));
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Rule: challenge hints are paid one by one, the camera on each; then free.
@@ -239,7 +238,7 @@ public class HintTests
         Do("press GameUI Hint", "press GameUI Retry", "wait 10", "press GameUI Hint", "wait 3");
         Assert.Equal(1, Pref("TotalHint"));
         Assert.Equal(2, Shown());
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Rule: buying or restoring answers unpaid; the ads stay on.
@@ -255,7 +254,7 @@ public class HintTests
         Assert.True(PrefInfo.IsUsingAd());
         Play.OpenLevel(GameMode.normal, 1);
         Assert.Contains("SHOW INTER IS\n[U8SDK] ShowInterstitialAds", Play.Log);
-        NoErrors();
+        Play.NoErrors();
         Start(",\"UsingAd\":0");
         Play.OpenLevel(GameMode.normal, 1);
         Assert.DoesNotContain("ShowInterstitialAds", Play.Log);

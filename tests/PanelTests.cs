@@ -11,7 +11,6 @@ using Http = System.Net.Http.HttpClient;
 
 public class PanelTests
 {
-    static Action<string> Prefs(string json) => d => File.WriteAllText(Path.Combine(d, "prefs.json"), "{" + json + "}");
     static string Sprite(string day) => Play.Get<Image>(day).sprite.name;
 
     [Fact] // Job 1: settings shows, toggles and saves; store unpaid; fan page; Test reloads
@@ -139,7 +138,7 @@ public class PanelTests
         }) { IsBackground = true }.Start();
         IWebProxy old = Http.DefaultProxy;
         Http.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)proxy.LocalEndpoint).Port, true);
-        try { Play.Start(Prefs("\"LevelStar_Normal_1\":3,\"LevelStar_Normal_2\":2,\"LevelStar_Hardest_1\":3")); for (int i = 0; i < 100 && !Play.Log.Contains("LEADERBOARD"); i++) { Thread.Sleep(50); Host.Frame(); } }
+        try { Play.Start(Play.Prefs("\"LevelStar_Normal_1\":3,\"LevelStar_Normal_2\":2,\"LevelStar_Hardest_1\":3")); for (int i = 0; i < 100 && !Play.Log.Contains("LEADERBOARD"); i++) { Thread.Sleep(50); Host.Frame(); } }
         finally { Http.DefaultProxy = old; proxy.Stop(); }
         Assert.Contains("LEADERBOARD CONNECTED: True", Play.Log);
         Play.Do("press Menu ShowLeaderBoard");
@@ -181,7 +180,7 @@ public class PanelTests
     [Fact] // Rule: saved sound/music off are honoured; switching on plays
     public void SoundSwitches()
     {
-        Play.Start(Prefs("\"SoundOn\":0,\"MusicOn\":0"));
+        Play.Start(Play.Prefs("\"SoundOn\":0,\"MusicOn\":0"));
         AudioSource sfx = Play.Get<AudioSource>("SFX"), music = Play.Get<AudioSource>("Music");
         Assert.False(music.isPlaying);
         Play.Do("press Settings Active", "wait 1");

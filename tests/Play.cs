@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -27,6 +28,9 @@ public static class Play
         Host.Wait(3);
     }
 
+    /// <summary>A device whose saved prefs are these JSON members: for Start.</summary>
+    public static Action<string> Prefs(string json) => d => File.WriteAllText(Path.Combine(d, "prefs.json"), "{" + json + "}");
+
     public static void Do(params string[] lines)
     {
         foreach (string line in lines) Commands.Run(line);
@@ -34,6 +38,11 @@ public static class Play
 
     /// <summary>Everything printed since the start (or the last Clear).</summary>
     public static string Log => log.ToString();
+
+    /// <summary>How many printed lines contain the text.</summary>
+    public static int Count(string text) => Log.Split('\n').Count(l => l.Contains(text));
+
+    public static void NoErrors() => Assert.Empty(Host.Exceptions);
 
     public static void ClearLog() { log.GetStringBuilder().Clear(); }
 

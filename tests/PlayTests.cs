@@ -13,8 +13,6 @@ public class PlayTests
     static float[] Masses => Pieces.Select(p => (float)Math.Round(p.rigidbody.mass, 3)).OrderBy(m => m).ToArray();
     static int Unlocked => PlayerPrefs.GetInt("TotalUnlockedLevel_Normal");
     static void Open(int level) => Play.OpenLevel(GameMode.normal, level);
-    static void NoErrors() => Assert.Empty(Host.Exceptions);
-    static int Count(string text) => Play.Log.Split('\n').Count(l => l.Contains(text));
     static int Star(int level) => PlayerPrefs.GetInt("LevelStar_Normal_" + level);
     static void Is(string expected, string name) => Assert.Equal(expected, Play.Text(name));
     static readonly string[] Close = { "press MessagePanel Close", "wait 1" }, Back = { "press GameUI Back", "wait 1" };
@@ -58,7 +56,7 @@ public class PlayTests
         Open(2);
         Is("<color=#878787>00</color>2", "LevelNumberText");
         Assert.False(Play.Active("MessagePanel"));
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Job 2: the pointers follow the finger; release splits the block; a miss is no cut.
@@ -82,9 +80,9 @@ public class PlayTests
         Assert.False(Play.Active("StartPointer") || Play.Active("EndPointer"));
         Assert.Equal(2, Pieces.Length);
         Assert.All(Pieces, p => Assert.NotNull(p.GetComponent<PolygonCollider2D>()));
-        Assert.Equal(1, Count("SFX plays slice"));
+        Assert.Equal(1, Play.Count("SFX plays slice"));
         Is("1/1", "TotalSliceText");
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Job 3: a popped star ends a star level, boxes staying a second in their zones a box level; progress saved.
@@ -97,7 +95,7 @@ public class PlayTests
         Result(3);
         Assert.Equal(3, Star(1));
         Assert.Equal(1, Unlocked);
-        NoErrors();
+        Play.NoErrors();
 
         Play.Start(Passed(3, 1));
         Open(4);
@@ -110,7 +108,7 @@ public class PlayTests
         Result(3);
         Assert.Equal(3, Star(4));
         Assert.Equal(4, Unlocked);
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Job 4: next level, retry, back to the menu with the new progress; interstitials unless signed-in away.
@@ -137,7 +135,7 @@ public class PlayTests
         Is("<color=#C0C0C0>00</color>1/560", "CurrentLevelText");
         Is("3", "TotalMedalText");
         Assert.Same(MenuController.Instance.levelButtonManager.buttons[0][1].transform, Play.Find("HandPointer").transform.parent);
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Rule: a level left while its result is to come (the stuck panel's skip) drops that result.
@@ -149,7 +147,7 @@ public class PlayTests
         Play.Do(Close[0], "wait 61", "swipe -3 1 3 1", "trigger Star Block", "wait 0.3", "press HintPanelStuck Skip", "wait 2");
         Is("<color=#878787>00</color>2", "LevelNumberText");
         Assert.False(Play.Active("ResultPanel"));
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Job 5: first star and collector levels show their tutorial once; tutorial-list levels show their hint.
@@ -172,7 +170,7 @@ public class PlayTests
         Play.Do(Back);
         Open(7);
         Assert.Equal(Vector3.zero, Play.Find("Pointer").transform.localPosition);
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Rule: cuts within the target 3 medals, one over 2, more 1; the best is kept.
@@ -188,7 +186,7 @@ public class PlayTests
         Play.Do("press ResultPanel Retry", "wait 1", "swipe -0.5 3 -0.5 -1", "swipe 0.5 3 0.5 -1", "swipe -3 1 3 1", "trigger Star Block", "wait 2.5");
         Result(1);
         Assert.Equal(2, Star(1));
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Rule: pieces' masses follow their areas and add up to the whole.
@@ -204,7 +202,7 @@ public class PlayTests
         Play.Do("swipe -3 1 3 1");
         Assert.Equal(new[] { 0.25f, 0.25f, 0.75f, 0.75f }, Masses);
         Assert.Equal(2f, Pieces.Sum(p => p.rigidbody.mass), 3);
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Rule: past the slice limit nothing is cut; the third try shows the max-slice tutorial.
@@ -222,13 +220,13 @@ public class PlayTests
         Play.Do("swipe 0 3 0 -1", "swipe 0.5 3 0.5 -1");
         Assert.Equal(2, Pieces.Length);
         Is("1/1", "TotalSliceText");
-        Assert.Equal(1, Count("SFX plays slice"));
+        Assert.Equal(1, Play.Count("SFX plays slice"));
         Assert.False(Play.Active("MessagePanel"));
         Play.Do("swipe -0.5 3 -0.5 -1");
         Assert.Equal(2, Pieces.Length);
         Assert.True(Play.Active("MsgTutPanel"));
         Is("1/1", "MsgSliceText");
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Rule: collected pieces raise the percentage of the block mass; the level ends at its target.
@@ -250,7 +248,7 @@ public class PlayTests
         Is("100/50", "TotalMassText");
         Result(3);
         Assert.Equal(3, Star(3));
-        NoErrors();
+        Play.NoErrors();
     }
 
     // Rule: a chapter end shows the chapter-complete message first; after level 448 the coming-soon one.
@@ -272,6 +270,6 @@ public class PlayTests
         Assert.True(Play.Active("MessagePanel"));
         Assert.Contains("后续关卡正在制作中", Play.Text("MsgBody"));
         Is("450", "LevelNumberText");
-        NoErrors();
+        Play.NoErrors();
     }
 }

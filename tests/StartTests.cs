@@ -8,7 +8,6 @@ using Xunit;
 public class StartTests
 {
     static LevelButton Button(GameMode mode, int level) => MenuController.Instance.levelButtonManager.buttons[(int)mode][level - 1];
-    static int Count(string text) => Play.Log.Split('\n').Count(l => l.Contains(text));
     static float Alpha(string name) => Play.Get<Image>(name).color.a;
     static float Diff(Color a, Color b) => Math.Abs(a.r - b.r) + Math.Abs(a.g - b.g) + Math.Abs(a.b - b.b);
     static GameObject Child(Transform t, string name) => t.GetComponentsInChildren<Transform>(true).First(c => c.name == name).gameObject;
@@ -32,9 +31,9 @@ public class StartTests
         Assert.Same(Button(GameMode.normal, 1).transform, Play.Find("HandPointer").transform.parent);
         Assert.Equal(0, PlayerPrefs.GetInt("TotalUnlockedLevel_Normal", -1));
         Assert.True(PlayerPrefs.HasKey("NextLevelTime"));
-        int banners = Count("[U8SDK] ShowBannerAds");
+        int banners = Play.Count("[U8SDK] ShowBannerAds");
         Play.Do("wait 45");
-        Assert.Equal(banners + 1, Count("[U8SDK] ShowBannerAds"));
+        Assert.Equal(banners + 1, Play.Count("[U8SDK] ShowBannerAds"));
         Assert.Empty(Host.Exceptions);
     }
 
