@@ -50,10 +50,10 @@ public class GameUI : MonoBehaviour,ICleanable {
         }
         else isUsingScroller = false;
         modeNameText.text = Controller.chapterNames[(int)levelData.mode];
-        SpriteRenderer startSprite = endPosPointer.GetComponent<SpriteRenderer>();
+        SpriteRenderer endSprite = endPosPointer.GetComponent<SpriteRenderer>();
         Color themeColor = Controller.Instance.GetThemeColor((levelData.level - 1) / Controller.GetTotalLevelPerChapter(levelData.mode), levelData.mode);
         startPosPointer.GetComponent<SpriteRenderer>().color = themeColor;
-        startSprite.color = themeColor;
+        endSprite.color = themeColor;
         int level = levelData.level;
         currentLevelText.text = string.Empty;
         if (level < 10) currentLevelText.text += "<color=#878787>00</color>";

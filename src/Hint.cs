@@ -48,9 +48,9 @@ public class Hint : MonoBehaviour
             pA = transform.GetChild(index).GetChild(0).gameObject;
             pB = transform.GetChild(index).GetChild(1).gameObject;
 
-            Transform pC = GameController.Instance.transform;
-            pointA = new Vector2f(pA.transform.position - pC.localPosition);
-            pointB = new Vector2f(pB.transform.position - pC.localPosition);
+            Transform gameTransform = GameController.Instance.transform;
+            pointA = new Vector2f(pA.transform.position - gameTransform.localPosition);
+            pointB = new Vector2f(pB.transform.position - gameTransform.localPosition);
 
             direction = new Vector2(pointB.GetX() - pointA.GetX(), pointB.GetY() - pointA.GetY());
             direction = direction.normalized;

@@ -17,7 +17,7 @@ public class Laser : MonoBehaviour
     float length;
     float length2;
 
-    Material mainColor;
+    Material mainMaterial;
 
     public BlockType type;
 
@@ -38,8 +38,8 @@ public class Laser : MonoBehaviour
 
         int themeId = GameController.Instance.levelGenerator.selectedLevelMap.themeId;
 
-        mainColor = Controller.Instance.themeMaterials[Controller.hardestModeID];
-        lr.material = mainColor;
+        mainMaterial = Controller.Instance.themeMaterials[Controller.hardestModeID];
+        lr.material = mainMaterial;
 
         sparkleTransform = EffectManager.Instance.GetEffect(EffectType.Smoke).transform;
         sparkleTransform.GetComponent<ParticleFireWorkEffect>().Active(new Vector3(100, 0));

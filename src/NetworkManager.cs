@@ -49,9 +49,9 @@ public class NetworkManager : MonoBehaviour
         if (resultCode == 0) //成功
         {
             // Concatenating with string.Empty turns a null value into an empty string.
-            var aso = string.Empty + json["adState"];
-            var abv = string.Empty + json["key1"];
-            Debug.Log("alex:" + aso + ":" + abv);
+            var adState = string.Empty + json["adState"];
+            var key1 = string.Empty + json["key1"];
+            Debug.Log("alex:" + adState + ":" + key1);
         }
 
     }

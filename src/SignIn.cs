@@ -56,9 +56,9 @@ public class SignIn : MonoBehaviour, OnBack
 
     public static int Compare_2;
 
-    private int temp;
+    private int secondsLeft;
 
-    private double ss;
+    private double secondsToOpen;
 
     public static SignIn Instance
     {
@@ -277,19 +277,19 @@ public class SignIn : MonoBehaviour, OnBack
         try
         {
             string host = SignIn.TIME_SERVER_URL;
-            byte[] array = new byte[48];
-            array[0] = 27;
+            byte[] ntpData = new byte[48];
+            ntpData[0] = 27;
             IPAddress[] addressList = Dns.GetHostEntry(host).AddressList;
             IPEndPoint remoteEP = new IPEndPoint(addressList[0], 123);
             Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             socket.ReceiveTimeout = 5000;
             socket.Connect(remoteEP);
-            socket.Send(array);
-            socket.Receive(array);
+            socket.Send(ntpData);
+            socket.Receive(ntpData);
             socket.Close();
-            ulong num = (ulong)array[40] << 24 | (ulong)array[41] << 16 | (ulong)array[42] << 8 | (ulong)array[43];
-            ulong num2 = (ulong)array[44] << 24 | (ulong)array[45] << 16 | (ulong)array[46] << 8 | (ulong)array[47];
-            ulong ms = num * 1000UL + num2 * 1000UL / 4294967296UL;
+            ulong intPart = (ulong)ntpData[40] << 24 | (ulong)ntpData[41] << 16 | (ulong)ntpData[42] << 8 | (ulong)ntpData[43];
+            ulong fractPart = (ulong)ntpData[44] << 24 | (ulong)ntpData[45] << 16 | (ulong)ntpData[46] << 8 | (ulong)ntpData[47];
+            ulong ms = intPart * 1000UL + fractPart * 1000UL / 4294967296UL;
             DateTime dateTime = new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Local).AddMilliseconds((double)ms);
             TimeZone currentTimeZone = TimeZone.CurrentTimeZone;
             TimeSpan utcOffset = currentTimeZone.GetUtcOffset(dateTime);
@@ -318,10 +318,10 @@ public class SignIn : MonoBehaviour, OnBack
         }
         string @string = PlayerPrefs.GetString("SavedTime", "11/30/2018 00:00:00 AM");
         string string2 = PlayerPrefs.GetString("SavedTime1", "11/30/2018 00:00:00 AM");
-        DateTime dateTime = Convert.ToDateTime(@string);
-        DateTime dateTime2 = Convert.ToDateTime(string2);
-        SignIn.Compare_1 = DateTime.Compare(SignIn.local.Date, dateTime.Date);
-        SignIn.Compare_2 = DateTime.Compare(SignIn.local.Date, dateTime2.Date);
+        DateTime openDate = Convert.ToDateTime(@string);
+        DateTime resetDate = Convert.ToDateTime(string2);
+        SignIn.Compare_1 = DateTime.Compare(SignIn.local.Date, openDate.Date);
+        SignIn.Compare_2 = DateTime.Compare(SignIn.local.Date, resetDate.Date);
         UnityEngine.Debug.Log(string.Concat(new object[]
         {
             "dev: comp:",
@@ -334,8 +334,8 @@ public class SignIn : MonoBehaviour, OnBack
         if (SignIn.Compare_1 < 0)
         {
             this.dateText.gameObject.SetActive(true);
-            TimeSpan timeSpan = dateTime - SignIn.local;
-            this.ss = timeSpan.TotalSeconds;
+            TimeSpan timeSpan = openDate - SignIn.local;
+            this.secondsToOpen = timeSpan.TotalSeconds;
             base.StopCoroutine("countSecond");
             base.StartCoroutine("countSecond");
             return;
@@ -375,15 +375,15 @@ public class SignIn : MonoBehaviour, OnBack
 
     private IEnumerator countSecond()
     {
-        UnityEngine.Debug.Log("dev:" + this.ss);
-        this.temp = (int)this.ss;
-        while (this.temp >= 0)
+        UnityEngine.Debug.Log("dev:" + this.secondsToOpen);
+        this.secondsLeft = (int)this.secondsToOpen;
+        while (this.secondsLeft >= 0)
         {
-            int num = this.temp / 3600;
-            int num2 = this.temp % 3600 / 60;
-            int num3 = this.temp % 3600 % 60;
-            this.temp--;
-            this.dateText.text = ((num < 10) ? ("0" + num) : (string.Empty + num)) + ":" + ((num2 < 10) ? ("0" + num2) : (string.Empty + num2)) + ":" + ((num3 < 10) ? ("0" + num3) : (string.Empty + num3));
+            int hours = this.secondsLeft / 3600;
+            int minutes = this.secondsLeft % 3600 / 60;
+            int seconds = this.secondsLeft % 3600 % 60;
+            this.secondsLeft--;
+            this.dateText.text = ((hours < 10) ? ("0" + hours) : (string.Empty + hours)) + ":" + ((minutes < 10) ? ("0" + minutes) : (string.Empty + minutes)) + ":" + ((seconds < 10) ? ("0" + seconds) : (string.Empty + seconds));
             this.avaible = false;
             yield return new WaitForSeconds(1f);
         }

@@ -60,8 +60,8 @@ public class Star : MonoBehaviour, ICleanable
         }
         if (collision.CompareTag("Block"))
         {
-            Block component = collision.GetComponent<Block>();
-            if (component.type == this.type)
+            Block block = collision.GetComponent<Block>();
+            if (block.type == this.type)
             {
                 this.isActivated = true;
                 this.Pop();

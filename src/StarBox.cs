@@ -154,8 +154,8 @@ public class StarBox : MonoBehaviour
     {
         if (collision.CompareTag("DeliverZone"))
         {
-            DeliverZone componentInParent = collision.GetComponentInParent<DeliverZone>();
-            if (componentInParent.type == this.type)
+            DeliverZone deliverZone = collision.GetComponentInParent<DeliverZone>();
+            if (deliverZone.type == this.type)
             {
                 this.isStay = true;
                 this.timer = 1f;
@@ -188,8 +188,8 @@ public class StarBox : MonoBehaviour
     {
         if (collision.CompareTag("DeliverZone"))
         {
-            DeliverZone componentInParent = collision.GetComponentInParent<DeliverZone>();
-            if (componentInParent.type == this.type)
+            DeliverZone deliverZone = collision.GetComponentInParent<DeliverZone>();
+            if (deliverZone.type == this.type)
             {
                 this.isStay = false;
                 this.ani.SetBool("Stay", this.isStay);
