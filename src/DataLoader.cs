@@ -13,7 +13,6 @@ public class DataLoader : MonoBehaviour {
 		for(int i = 0; i < Controller.TOTAL_MODE; i++) {
 			Data data = new Data();
 			for(int l = 0; l < Controller.GetTotalLevelPerChapter((GameMode) i) * Controller.GetTotalChapter((GameMode) i) && l < Controller.GetTotalLevel((GameMode) i); l++) {
-				int c = l / Controller.GetTotalLevelPerChapter((GameMode) i);
 				data.Add(new LevelData(l+1, (GameMode) i));
 			}
 			datas[i] = data;

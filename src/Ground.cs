@@ -12,9 +12,7 @@ public class Ground : MonoBehaviour {
     public void Initialize()
     {
         colliderType = Polygon.GetColliderType(this.gameObject);
-        System.Collections.Generic.List<Polygon> polys = Polygon.GetListFromCollider(this.gameObject);
         PolygonGenerator2D.GenerateMesh(this.gameObject, Polygon.CreateFromCollider(this.gameObject), new Vector2(1, 1), Vector2.zero);
-        MeshRenderer mrr = GetComponent<MeshRenderer>();
-        mrr.material = material;
+        GetComponent<MeshRenderer>().material = material;
     }
 }

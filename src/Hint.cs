@@ -196,10 +196,6 @@ public class Hint : MonoBehaviour
     {
         if (isShown == false)
             return;
-        // DEFINE POINT A, POINT B, C
-        Vector2f pA = pointA;
-        Vector2f pC = pointC;
-
         //Set line Style
         Max2D.SetBorder(false);
         Max2D.SetSmooth(true);
@@ -208,7 +204,7 @@ public class Hint : MonoBehaviour
 
         //DRAW THE NORMAL LINE
 
-        float d = Vector2f.Distance(pC, pA);
+        float d = Vector2f.Distance(pointC, pointA);
         //DIVIDE THE LINE INTO SEVERAL OBJECTS
         float step = 0.2f;
         int count = (int)(d / step);
@@ -217,7 +213,7 @@ public class Hint : MonoBehaviour
         Vector2f last = null;
         for (int i = 0; i < count; i++)
         {
-            last = new Vector2f(new Vector2(pA.GetX() + direction.x * step * i, pA.GetY() + direction.y * step * i));
+            last = new Vector2f(new Vector2(pointA.GetX() + direction.x * step * i, pointA.GetY() + direction.y * step * i));
             points.Add(last);
         }
 

@@ -139,7 +139,6 @@ public class IronSourceAdManager : MonoBehaviour,IAdsController {
 	}
 	private void RewardedVideoAvailabilityChangedEvent(bool available)
 	{
-		bool rewardedVideoAvailability = available;
 		Debug.Log("REWARD AVAIL:" + available);
 	}
 

@@ -36,8 +36,6 @@ public class Laser : MonoBehaviour
         lr.SetWidth(0.05f, 0.05f);
         lr.useWorldSpace = true;
 
-        int themeId = GameController.Instance.levelGenerator.selectedLevelMap.themeId;
-
         mainMaterial = Controller.Instance.themeMaterials[Controller.hardestModeID];
         lr.material = mainMaterial;
 

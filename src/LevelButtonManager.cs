@@ -100,13 +100,9 @@ public class LevelButtonManager : MonoBehaviour, ICleanable, IOnButtonSelected
         int totalLevelPerChapter = Controller.GetTotalLevelPerChapter(GameMode.normal);
         int rowCount = totalLevelPerChapter / columnCount;
 
-        RectTransform _holder = holder.GetComponent<RectTransform>();
-
         List<ChapterInfo> chapterCurrentPosition = chapters[(int)GameMode.normal];
 
         List<LevelButton> buttonCurrentPosition = buttons[(int)GameMode.normal];
-
-        int chapterIndex = 0;
 
         for (int i = 0; i < totalChapter; i++)
         {
@@ -123,7 +119,6 @@ public class LevelButtonManager : MonoBehaviour, ICleanable, IOnButtonSelected
             y -= 45f;
 
 
-            int levelIndex = 0;
             for (int j = 0; j < rowCount; j++)
             {
                 x = -4.4f; // update x position
@@ -193,14 +188,10 @@ public class LevelButtonManager : MonoBehaviour, ICleanable, IOnButtonSelected
         int totalLevelPerChapter = Controller.GetTotalLevelPerChapter(GameMode.hardest);
         int rowCount = totalLevelPerChapter / columnCount;
 
-        RectTransform _holder = holder.GetComponent<RectTransform>();
-
         List<ChapterInfo> chapterCurrentPosition = chapters[(int)GameMode.hardest];
 
         List<LevelButton> buttonCurrentPosition = buttons[(int)GameMode.hardest];
 
-
-        int chapterIndex = 0;
 
         for (int i = 0; i < totalChapter; i++)
         {
@@ -227,7 +218,6 @@ public class LevelButtonManager : MonoBehaviour, ICleanable, IOnButtonSelected
 
             y -= 45f;
 
-            int levelIndex = 0;
             for (int j = 0; j < rowCount; j++)
             {
                 x = -4.4f; // update x position
@@ -290,14 +280,10 @@ public class LevelButtonManager : MonoBehaviour, ICleanable, IOnButtonSelected
         int totalLevelPerChapter = Controller.GetTotalLevelPerChapter(GameMode.challenge);
         int rowCount = totalLevelPerChapter / columnCount;
 
-        RectTransform _holder = holder.GetComponent<RectTransform>();
-
         List<ChapterInfo> chapterCurrentPosition = chapters[(int)GameMode.challenge];
 
         List<LevelButton> buttonCurrentPosition = buttons[(int)GameMode.challenge];
 
-
-        int chapterIndex = 0;
 
         for (int i = 0; i < totalChapter; i++)
         {
@@ -315,7 +301,6 @@ public class LevelButtonManager : MonoBehaviour, ICleanable, IOnButtonSelected
             y -= 45f;
 
 
-            int levelIndex = 0;
             for (int j = 0; j < rowCount; j++)
             {
                 x = 12.4f; // update x position
@@ -374,13 +359,9 @@ public class LevelButtonManager : MonoBehaviour, ICleanable, IOnButtonSelected
         int totalLevelPerChapter = Controller.GetTotalLevelPerChapter(GameMode.halloween);
         int rowCount = totalLevelPerChapter / columnCount;
 
-        RectTransform _holder = holder.GetComponent<RectTransform>();
-
         List<ChapterInfo> chapterCurrentPosition = chapters[(int)GameMode.halloween];
 
         List<LevelButton> buttonCurrentPosition = buttons[(int)GameMode.halloween];
-
-        int chapterIndex = 0;
 
         for (int i = 0; i < totalChapter; i++)
         {
@@ -397,7 +378,6 @@ public class LevelButtonManager : MonoBehaviour, ICleanable, IOnButtonSelected
 
             y -= 45f;
 
-            int levelIndex = 0;
             for (int j = 0; j < rowCount; j++)
             {
                 x = -4.4f; // update x position
@@ -447,7 +427,6 @@ public class LevelButtonManager : MonoBehaviour, ICleanable, IOnButtonSelected
 
     IEnumerator HideHolder(Transform _transform)
     {
-        Vector2 from = Vector2.zero;
         Vector2 to = new Vector2(-405, 0);
         while (_transform.localPosition.x > -400)
         {

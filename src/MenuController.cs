@@ -150,7 +150,7 @@ public class MenuController : MonoBehaviour,ICleanable,OnBack
     public void SetActiveEvent(GameMode eventMode)
     {
 
-        if ((int)eventMode <= (int)(GameMode.challenge))
+        if (eventMode <= GameMode.challenge)
             return;
 
         try
@@ -821,7 +821,6 @@ public class MenuController : MonoBehaviour,ICleanable,OnBack
     IEnumerator HideMenu()
     {
 
-        Vector2 from = Vector2.zero;
         Vector2 to = new Vector2(-550, 0);
 
         while (_transform.localPosition.x > -500)

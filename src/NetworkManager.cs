@@ -12,7 +12,7 @@ public class NetworkManager : MonoBehaviour
 
     void Start()
     {
-        (new Thread((ThreadStart)Check)).Start();
+        new Thread(Check).Start();
         // Test is invoked by name, so renaming the method breaks this call without a compile
         // error.
         Invoke("Test", 2);

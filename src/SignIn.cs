@@ -273,13 +273,11 @@ public class SignIn : MonoBehaviour, OnBack
 
     public DateTime GetNetworkTime()
     {
-        DateTime result;
         try
         {
-            string host = SignIn.TIME_SERVER_URL;
             byte[] ntpData = new byte[48];
             ntpData[0] = 27;
-            IPAddress[] addressList = Dns.GetHostEntry(host).AddressList;
+            IPAddress[] addressList = Dns.GetHostEntry(SignIn.TIME_SERVER_URL).AddressList;
             IPEndPoint remoteEP = new IPEndPoint(addressList[0], 123);
             Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             socket.ReceiveTimeout = 5000;
@@ -290,23 +288,20 @@ public class SignIn : MonoBehaviour, OnBack
             ulong intPart = (ulong)ntpData[40] << 24 | (ulong)ntpData[41] << 16 | (ulong)ntpData[42] << 8 | (ulong)ntpData[43];
             ulong fractPart = (ulong)ntpData[44] << 24 | (ulong)ntpData[45] << 16 | (ulong)ntpData[46] << 8 | (ulong)ntpData[47];
             ulong ms = intPart * 1000UL + fractPart * 1000UL / 4294967296UL;
-            DateTime dateTime = new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Local).AddMilliseconds((double)ms);
-            TimeZone currentTimeZone = TimeZone.CurrentTimeZone;
-            TimeSpan utcOffset = currentTimeZone.GetUtcOffset(dateTime);
+            DateTime dateTime = new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Local).AddMilliseconds(ms);
+            TimeSpan utcOffset = TimeZone.CurrentTimeZone.GetUtcOffset(dateTime);
             SignIn.local = dateTime + utcOffset;
             SignIn.Local_st = SignIn.local.ToString();
-            result = SignIn.local;
+            return SignIn.local;
         }
         catch
         {
             SignIn.InsteadLocalTime = DateTime.UtcNow;
-            TimeZone currentTimeZone2 = TimeZone.CurrentTimeZone;
-            TimeSpan utcOffset2 = currentTimeZone2.GetUtcOffset(DateTime.Now);
-            SignIn.local = DateTime.UtcNow + utcOffset2;
+            TimeSpan utcOffset = TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now);
+            SignIn.local = DateTime.UtcNow + utcOffset;
             SignIn.Local_st = SignIn.local.ToString();
-            result = SignIn.local;
+            return SignIn.local;
         }
-        return result;
     }
 
     public void CompareGameTime()
@@ -316,10 +311,8 @@ public class SignIn : MonoBehaviour, OnBack
             this.dateText.gameObject.SetActive(false);
             return;
         }
-        string @string = PlayerPrefs.GetString("SavedTime", "11/30/2018 00:00:00 AM");
-        string string2 = PlayerPrefs.GetString("SavedTime1", "11/30/2018 00:00:00 AM");
-        DateTime openDate = Convert.ToDateTime(@string);
-        DateTime resetDate = Convert.ToDateTime(string2);
+        DateTime openDate = Convert.ToDateTime(PlayerPrefs.GetString("SavedTime", "11/30/2018 00:00:00 AM"));
+        DateTime resetDate = Convert.ToDateTime(PlayerPrefs.GetString("SavedTime1", "11/30/2018 00:00:00 AM"));
         SignIn.Compare_1 = DateTime.Compare(SignIn.local.Date, openDate.Date);
         SignIn.Compare_2 = DateTime.Compare(SignIn.local.Date, resetDate.Date);
         UnityEngine.Debug.Log(string.Concat(new object[]
@@ -334,8 +327,7 @@ public class SignIn : MonoBehaviour, OnBack
         if (SignIn.Compare_1 < 0)
         {
             this.dateText.gameObject.SetActive(true);
-            TimeSpan timeSpan = openDate - SignIn.local;
-            this.secondsToOpen = timeSpan.TotalSeconds;
+            this.secondsToOpen = (openDate - SignIn.local).TotalSeconds;
             base.StopCoroutine("countSecond");
             base.StartCoroutine("countSecond");
             return;

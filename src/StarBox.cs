@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 public class StarBox : MonoBehaviour
@@ -57,10 +56,8 @@ public class StarBox : MonoBehaviour
     public virtual void Initialize()
     {
         this.colliderType = Polygon.GetColliderType(base.gameObject);
-        List<Polygon> listFromCollider = Polygon.GetListFromCollider(base.gameObject);
         PolygonGenerator2D.GenerateMesh(base.gameObject, Polygon.CreateFromCollider(base.gameObject), new Vector2(1f, 1f), Vector2.zero);
-        MeshRenderer component = base.GetComponent<MeshRenderer>();
-        component.material = this.material;
+        base.GetComponent<MeshRenderer>().material = this.material;
     }
 
     public virtual void SetUp(LevelMap levelMap, Color c)
@@ -126,9 +123,8 @@ public class StarBox : MonoBehaviour
         Color color;
         if (this.type == BlockType.normal)
         {
-            int num = 0;
-            num = (PrefInfo.GetSelectedLevel(GameController.Instance.selectedLevelData.mode) - 1) / Controller.GetTotalLevelPerChapter(GameController.Instance.selectedLevelData.mode);
-            color = Controller.Instance.themeMaterials[num].color;
+            int chapter = (PrefInfo.GetSelectedLevel(GameController.Instance.selectedLevelData.mode) - 1) / Controller.GetTotalLevelPerChapter(GameController.Instance.selectedLevelData.mode);
+            color = Controller.Instance.themeMaterials[chapter].color;
         }
         else
         {
