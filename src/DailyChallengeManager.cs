@@ -31,7 +31,7 @@ public class DailyChallengeManager : MonoBehaviour {
 			if(isInit) {
 				return;
 			}
-			buttons = MenuController.Instance.levelButtonManager.buttons[2];
+			buttons = MenuController.Instance.levelButtonManager.buttons[(int)GameMode.challenge];
 			int currentUnlockedLevel = PrefInfo.GetTotalUnlockedLevel(GameMode.challenge);
 			int k = Mathf.Min(currentUnlockedLevel, Controller.GetTotalLevel(GameMode.challenge)-1);
 			currentSelectedButton = buttons[k];

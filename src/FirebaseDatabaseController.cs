@@ -120,8 +120,8 @@ public class FirebaseDatabaseController : MonoBehaviour
 
 
 
-		// i is both the GameMode and the list index. The assignments below expect modes 0 to 3 in
-		// this order and TOTAL_MODE of at least 4.
+		// i is both the GameMode and the list index. The assignments below expect TOTAL_MODE of at
+		// least 4.
 		for (int i = 0; i < Controller.TOTAL_MODE; i++)
 		{
 			int totalLevel = PrefInfo.GetTotalUnlockedLevel((GameMode)i);
@@ -145,10 +145,10 @@ public class FirebaseDatabaseController : MonoBehaviour
 		}
 
 
-		newUserData.levelDatas_Normal = allLevelData[0];
-		newUserData.levelDatas_Hardest = allLevelData[1];
-		newUserData.levelDatas_Daily = allLevelData[2];
-		newUserData.levelDatas_Halloween = allLevelData[3];
+		newUserData.levelDatas_Normal = allLevelData[(int)GameMode.normal];
+		newUserData.levelDatas_Hardest = allLevelData[(int)GameMode.hardest];
+		newUserData.levelDatas_Daily = allLevelData[(int)GameMode.challenge];
+		newUserData.levelDatas_Halloween = allLevelData[(int)GameMode.halloween];
 
 
 

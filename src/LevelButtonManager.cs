@@ -91,7 +91,7 @@ public class LevelButtonManager : MonoBehaviour, ICleanable, IOnButtonSelected
 
     private void InitNormalMode()
     {
-        Transform holder = holders[0];
+        Transform holder = holders[(int)GameMode.normal];
         float x = -4.1f;
         float y = 0;
 

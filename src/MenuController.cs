@@ -292,7 +292,7 @@ public class MenuController : MonoBehaviour,ICleanable,OnBack
 
             const float HALLOWEEN_CHAPTER_HEIGHT = 300;
             chapterHeight = HALLOWEEN_CHAPTER_HEIGHT;
-            HandPointer.Instance.SetPos(currentSelectedLevelButtons[3], GameMode.halloween);
+            HandPointer.Instance.SetPos(currentSelectedLevelButtons[(int)GameMode.halloween], GameMode.halloween);
 
             SetUpModeInfo(GameMode.halloween);
             comingSoonPanel.active = true;
@@ -384,7 +384,7 @@ public class MenuController : MonoBehaviour,ICleanable,OnBack
 
             const float CHALLENGE_CHAPTER_HEIGHT = 600;
             chapterHeight = CHALLENGE_CHAPTER_HEIGHT;
-            HandPointer.Instance.SetPos(currentSelectedLevelButtons[2], GameMode.challenge);
+            HandPointer.Instance.SetPos(currentSelectedLevelButtons[(int)GameMode.challenge], GameMode.challenge);
 
             SetUpModeInfo(GameMode.challenge);
             comingSoonPanel.active = true;
@@ -419,7 +419,7 @@ public class MenuController : MonoBehaviour,ICleanable,OnBack
 
             const float HARDEST_CHAPTER_HEIGHT = 225;
             chapterHeight = HARDEST_CHAPTER_HEIGHT;
-            HandPointer.Instance.SetPos(currentSelectedLevelButtons[1],GameMode.hardest);
+            HandPointer.Instance.SetPos(currentSelectedLevelButtons[(int)GameMode.hardest],GameMode.hardest);
 
             SetUpModeInfo(GameMode.hardest);
             comingSoonPanel.active = true;
@@ -502,7 +502,7 @@ public class MenuController : MonoBehaviour,ICleanable,OnBack
 
             const float NORMAL_CHAPTER_HEIGHT = 525;
             chapterHeight = NORMAL_CHAPTER_HEIGHT;
-            HandPointer.Instance.SetPos(currentSelectedLevelButtons[0], GameMode.normal);
+            HandPointer.Instance.SetPos(currentSelectedLevelButtons[(int)GameMode.normal], GameMode.normal);
 
             SetUpModeInfo(GameMode.normal);
             levelButtonManager.SetHolder(GameMode.normal);
